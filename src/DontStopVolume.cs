@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class DontStopVolume : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+    void Update()
+    {
+        
+    }
+}

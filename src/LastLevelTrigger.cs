@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LastLevelTrigger : MonoBehaviour
+{
+	public static LastLevelTrigger instance;
+
+	private void Awake()
+	{
+		instance = this;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SpawnJoystick : MonoBehaviour
+{
+	[SerializeField]
+	private GameObject joystick;
+
+	private void Start()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SteamOverlay : MonoBehaviour {
+
+    private void FixedUpdate() {
+    }
+}

@@ -1,0 +1,105 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class VolumeSliderControl : ButtonControl
+{
+    public enum SliderType
+    {
+        All, Music
+    }
+
+    public SliderType sliderType;
+
+    [SerializeField] float sliderChangeStep = 5;
+    [SerializeField] Slider volumeSlider;
+
+    Menu menu;
+    float timer;
+    void Start()
+    {
+        menu = GetComponentInParent<Menu>();
+        if (VolumeSystem.instance != null)
+        {
+            if(sliderType == SliderType.All)
+                volumeSlider.value = VolumeSystem.instance.GetVolumeAllValue() / 100;
+            else
+                volumeSlider.value = VolumeSystem.instance.GetVolumeMusicValue() / 100;
+        }
+    }
+
+    void Update()
+    {
+        if (menu!=null && menu.ActiveButton() == (ButtonControl)this)
+        {
+            float axis = Input.GetAxisRaw("Vertical");
+            if (axis != 0)
+            {
+                timer -= Time.fixedDeltaTime;
+                if (timer <= 0)
+                {
+                    if (axis > 0)
+                    {
+                        ChangeValue(sliderChangeStep);
+                        timer = 0.2f;
+                    }
+                    else
+                    {
+                        ChangeValue(-sliderChangeStep);
+                        timer = 0.2f;
+                    }
+                }
+            }
+            else
+            {
+                timer = 0;
+            }
+
+            if (Input.GetButtonDown("Fire1"))
+            {
+                OnClick();
+            }
+        }
+    }
+
+    public void ChangeValue(float value)
+    {
+        if (VolumeSystem.instance != null)
+        {
+            float f = 0;
+            if (sliderType == SliderType.All)
+                f = VolumeSystem.instance.GetVolumeAllValue();
+            else
+                f = VolumeSystem.instance.GetVolumeMusicValue();
+
+            f += value;
+            if (f > 100) f = 100;
+            else if (f < 0) f = 0;
+
+            if (sliderType == SliderType.All)
+            {
+                VolumeSystem.instance.SetVolumeAll(f);
+                volumeSlider.value = VolumeSystem.instance.GetVolumeAllValue() / 100;
+            }
+            else
+            {
+                VolumeSystem.instance.SetVolumeMusic(f);
+                volumeSlider.value = VolumeSystem.instance.GetVolumeMusicValue() / 100;
+            }
+                
+        }
+    }
+
+    public void ChangeVolumeOnSlider()
+    {
+        if (VolumeSystem.instance != null)
+        {
+            if (sliderType == SliderType.All)
+                VolumeSystem.instance.SetVolumeAll(volumeSlider.value*100);
+            else
+                VolumeSystem.instance.SetVolumeMusic(volumeSlider.value * 100);
+        }
+    }
+
+    public override void OnClick()
+    {
+    }
+}
