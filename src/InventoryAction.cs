@@ -111,14 +111,14 @@ public class InventoryAction : InteractionElement
 		}
 		if (lookRotationRequired)
 		{
-			PlayerMovement.instance.MakePlayerRotate(rotate: false);
+			PlayerMovement.instance.MakePlayerRotate(stop: false);
 			Vector3 a = PlayerMovement.instance.body.transform.position;
 			a.z = completedObj.transform.position.z;
 			Vector3 eulerAngles = Quaternion.LookRotation(a - completedObj.position).eulerAngles;
 			PlayerMovement.instance.body.transform.localEulerAngles = new Vector3(0f, eulerAngles.y + y_angle, 0f);
 		}
 		yield return new WaitForSeconds(delay);
-		PlayerMovement.instance.MakePlayerRotate(rotate: true);
+		PlayerMovement.instance.MakePlayerRotate(stop: true);
 		PlayerMovement.instance.MakePlayerStop(stop: false);
 		Complete();
 	}

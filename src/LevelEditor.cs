@@ -214,7 +214,7 @@ public class LevelEditor : MonoBehaviour
 					{
 						ai.EndInteractionImmidiadly();
 						ai.SetNewActionArray(newActions, actionsLoop);
-						ai.SetNextAction(onlyNew: true);
+						ai.SetNextAction(resetInteraciton: true);
 						if (animationSpeed > 0f)
 						{
 							ai.maxSpeed = animationSpeed;

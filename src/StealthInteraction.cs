@@ -33,7 +33,7 @@ public class StealthInteraction : InteractionElement
 				UIController.instance.pressAction.CloseWindow();
 				UIController.instance.progressAction.SetWindowPosition(new Vector3(base.transform.position.x, base.transform.position.y + 3f, base.transform.position.z));
 			}
-			PlayerMovement.instance.UseStealthAbility(activate: true);
+			PlayerMovement.instance.UseStealthAbility(hide: true);
 			emptyElement.SetActive(value: false);
 			fullAnimElement.SetActive(value: true);
 			inAction = true;
@@ -58,7 +58,7 @@ public class StealthInteraction : InteractionElement
 			UIController.instance.progressAction.CloseWindow();
 			UIController.instance.componentRequired.CloseWindow();
 		}
-		PlayerMovement.instance.UseStealthAbility(activate: false);
+		PlayerMovement.instance.UseStealthAbility(hide: false);
 		emptyElement.SetActive(value: true);
 		fullAnimElement.SetActive(value: false);
 	}
