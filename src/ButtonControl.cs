@@ -95,7 +95,6 @@ public class ButtonControl : MonoBehaviour
         if (bt != null)
         {
             bt.onClick.Invoke();
-            bt.onClick.Invoke();
         }
     }
 

@@ -35,7 +35,7 @@ public class CoreController : MonoBehaviour
     }
     void PauseControl()
     {
-        if (pauseAvalable == true && Input.GetButtonDown("Cancel"))
+        if (pauseAvalable == true && (Input.GetButtonDown("Cancel") || pauseRequired))
         {
             if (gameOnPause == false)
             {
@@ -52,6 +52,7 @@ public class CoreController : MonoBehaviour
                 gameOnPause = false;
             }
         }
+        pauseRequired = false;
     }
     public void Pause()
     {

@@ -173,5 +173,6 @@ public class Menu : MonoBehaviour
 
     public void SetLevelSprite(Sprite sprite)
     {
+        levelSelectTV.sprite = sprite;
     }
 }

@@ -68,7 +68,7 @@ public class PlayerInteraction : MonoBehaviour {
             if (lastInteractionElement.isActiveAndEnabled) {
                 if (!inAction)
                 {
-                    if (Input.GetButtonDown("Fire1"))
+                    if (Input.GetButtonDown("Fire1") || actionRequired)
                     {
                         inAction = true;
                         lastInteractionElement.ActivateElement();
@@ -87,6 +87,7 @@ public class PlayerInteraction : MonoBehaviour {
                 StopAction();
             }
         }
+        actionRequired = false;
     }
 
     public void StopAction() {

@@ -127,6 +127,11 @@ public class PlayerMovement : MonoBehaviour {
 
         movement.x = Input.GetAxisRaw("Horizontal");
         movement.y = Input.GetAxisRaw("Vertical");
+        Joystick joystick = PawButton.instance != null ? PawButton.instance.joystick : null;
+        if (joystick != null && (joystick.Horizontal != 0 || joystick.Vertical != 0))
+        {
+            movement = new Vector2(joystick.Horizontal, joystick.Vertical);
+        }
 
         // move eases toward the raw input. For example, with smoothSpeed 10 and a step of 0.02, t
         // is 0.2, so from 0 toward 1 move goes 0.2, 0.36, 0.488.
