@@ -73,7 +73,7 @@ namespace UnityEngine
         static bool ScriptType(Type t) => t != null && (t.Assembly != typeof(Engine).Assembly || typeof(Joystick).IsAssignableFrom(t));
 
         static bool Serialized(FieldInfo f) =>
-            !f.IsStatic && !f.IsLiteral && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+            !f.IsStatic && !f.IsLiteral && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
 
         static bool SerializableClass(Type t) =>
             t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t)
