@@ -98,7 +98,6 @@ public class Menu : MonoBehaviour
 
     void NextButton(bool up)
     {
-        Deselect();
         if (up)
         {
             if (currentButton - 1 > 0 && buttons[currentButton - 1].GetComponent<LevelSelector>() != null && buttons[currentButton - 1].GetComponent<LevelSelector>().closedLevel)
@@ -126,6 +125,7 @@ public class Menu : MonoBehaviour
             }
         }
 
+        Deselect();
         SetButtonAsActiveOne();
     }
 
