@@ -172,9 +172,9 @@ public class MenuTests : GameTest
     {
         StartGame();
         Screen("press Fire1", "wait 0.1");
-        Assert.Equal(new[] { "Level 1", "Back", "Back", "Level 1" },   // Level 2 closed: never landed on
-            Moves("press Horizontal 1", "press Horizontal -1", "press Horizontal -1", "press Horizontal 1"));
+        Assert.Equal(new[] { "Level 1" }, Moves("press Horizontal 1"));   // Level 2 closed: never landed on
         Assert.True(GameObject.Find("Level 1").GetComponent<LevelSelector>().selected.activeSelf);   // still marked
+        Assert.Equal(new[] { "Back", "Back", "Level 1" }, Moves("press Horizontal -1", "press Horizontal -1", "press Horizontal 1"));
 
         SaveSystem.instance.SetNewLevel(1);
         Screen("click Back", "click New Game", "wait 0.1");             // Back is selected; Level 2 now open
