@@ -6,7 +6,7 @@ using AC = LevelEditor.MainAction.ActionControl;
 
 public class ScriptTests : GameTest
 {
-    // The walk through level 1 in parts (scenes-notes.md); CapsLock makes the cat immortal.
+    // The walk through level 1 in parts (the layout in example/Scenes.cs); CapsLock makes the cat immortal.
     static readonly string[] Vase = { "press CapsLock", "hold Horizontal", "wait 0.8", "release Horizontal", "wait 0.4" },
         Break = { "press Fire1", "wait 1.8" },
         ToLock = { "hold Horizontal", "wait 0.8", "release Horizontal", "wait 0.4", "press Fire1", "wait 0.2",
