@@ -204,11 +204,11 @@ namespace UnityEngine
                 var copy = new GameObject(g.name) { tag = g.tag };
                 created.Add(copy);
                 map[g] = copy;
+                if (g.transform is RectTransform r) copy.AddComponent<RectTransform>().sizeDelta = r.sizeDelta;
                 map[g.transform] = copy.transform;
                 copy.transform.localPosition = g.transform.localPosition;
                 copy.transform.localRotation = g.transform.localRotation;
                 copy.transform.localScale = g.transform.localScale;
-                if (g.transform is RectTransform r) { copy.AddComponent<RectTransform>().sizeDelta = r.sizeDelta; map[g.transform] = copy.transform; }
                 if (under != null) copy.transform.SetParent(under);
                 copy.SetActive(g.activeSelf);
                 foreach (Component c in g.components.Where(c => !(c is Transform)))
@@ -416,7 +416,7 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            var colliders = Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            var colliders = Colliders().ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
