@@ -206,10 +206,10 @@ namespace UnityEngine
                 map[g] = copy;
                 if (g.transform is RectTransform r) copy.AddComponent<RectTransform>().sizeDelta = r.sizeDelta;
                 map[g.transform] = copy.transform;
+                if (under != null) copy.transform.SetParent(under);
                 copy.transform.localPosition = g.transform.localPosition;
                 copy.transform.localRotation = g.transform.localRotation;
                 copy.transform.localScale = g.transform.localScale;
-                if (under != null) copy.transform.SetParent(under);
                 copy.SetActive(g.activeSelf);
                 foreach (Component c in g.components.Where(c => !(c is Transform)))
                 {
