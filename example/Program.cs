@@ -116,6 +116,8 @@ public static class Program
             {
                 var buttons = (ButtonControl[])Engine.Get(menu, "buttons");
                 s.Add("menu=" + menu.name + (buttons.Length > 0 ? ">" + menu.ActiveButton().name : ""));
+                var tv = (Image)Engine.Get(menu, "levelSelectTV");
+                if (tv != null && tv.sprite != null) s.Add("tv=" + tv.sprite.name);
             }
 
         foreach (VolumeSliderControl slider in UnityEngine.Object.FindObjectsOfType<VolumeSliderControl>().Where(v => v.isActiveAndEnabled))
