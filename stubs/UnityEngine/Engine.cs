@@ -330,8 +330,7 @@ namespace UnityEngine
                 foreach (MonoBehaviour m in o.components.OfType<MonoBehaviour>().ToList()) Wake(m);
         }
 
-        static List<MonoBehaviour> Behaviours() =>
-            Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+        static MonoBehaviour[] Behaviours() => Object.FindObjectsOfType<MonoBehaviour>();
 
         static void Broadcast(string name)
         {
@@ -440,7 +439,6 @@ namespace UnityEngine
             foreach (MonoBehaviour m in b.gameObject.components.OfType<MonoBehaviour>().ToList()) if (!m.destroyed && m.started) Send(m, message, a);
         }
 
-        internal static IEnumerable<Collider> Colliders() =>
-            Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled);
+        internal static IEnumerable<Collider> Colliders() => Object.FindObjectsOfType<Collider>().Where(c => c.enabled);
     }
 }

@@ -270,7 +270,7 @@ namespace UnityEngine
     {
         internal static void Simulate()
         {
-            foreach (Rigidbody body in Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()))
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
                 if (body.velocity != Vector3.zero) body.position += body.velocity * Time.fixedDeltaTime;
         }
 
