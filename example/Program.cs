@@ -50,6 +50,7 @@ public static class Program
             case "press":
                 Input.Press(words[1], Number(words, 2, 1));
                 Engine.Step();
+                if (!Application.quitRequested) Engine.Step(); // the key is up again for a frame, as between two real presses
                 return null;
             case "hold":
                 Input.Hold(words[1], Number(words, 2, 1));

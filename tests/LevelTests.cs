@@ -92,7 +92,7 @@ public class LevelTests : GameTest
     {
         StartLevel();
         Assert.Contains("prompt=press", Walk(0.8f));
-        Assert.Contains("progress=0.33", Screen("press Fire1", "wait 0.5"));
+        Assert.Contains("progress=0.33", Screen("press Fire1", "wait 0.48"));
         string cancelled = Screen("press Horizontal", "wait 0.1");
         Assert.Contains("prompt=press", cancelled);
         Assert.DoesNotContain("progress", cancelled);

@@ -21,17 +21,19 @@ public class MenuTests : GameTest
     public void Job1_VerticalMovesOncePerPressWrappingRoundAndFire1ClicksTheSelection()
     {
         StartGame();
-        string[] screens = Play("press Vertical 1", "wait 0.02", "press Vertical -1", "wait 0.02",
-            "hold Vertical -1", "wait 0.1", "release Vertical", "wait 0.02", "press Vertical -1", "press Fire1", "wait 0.02",
-            "press Horizontal 1", "wait 0.02", "press Horizontal 1", "wait 0.02", "press Fire1");
+        string[] screens = Play("press Vertical 1", "press Vertical -1", "press Vertical -1", "press Vertical -1",
+            "hold Vertical -1", "wait 0.1", "release Vertical", "wait 0.02", "press Vertical 1", "press Fire1",
+            "press Horizontal 1", "press Horizontal 1", "press Fire1");
         Assert.StartsWith("menu=StartMenu>Exit", screens[1]);        // up from the first wraps to the last
-        Assert.StartsWith("menu=StartMenu>New Game", screens[3]);    // down from the last wraps to the first
-        Assert.StartsWith("menu=StartMenu>Language", screens[6]);    // held down: one step
+        Assert.StartsWith("menu=StartMenu>New Game", screens[2]);    // down from the last wraps to the first
+        Assert.StartsWith("menu=StartMenu>Language", screens[3]);    // presses typed in a row each count
+        Assert.StartsWith("menu=StartMenu>Settings", screens[4]);
+        Assert.StartsWith("menu=StartMenu>Exit", screens[6]);        // held down: one step
         Assert.StartsWith("menu=StartMenu>Settings", screens[9]);
         Assert.StartsWith("menu=SettingsMenu", screens[10]);         // Fire1 clicked Settings
-        Assert.StartsWith("menu=SettingsMenu>Music", screens[12]);   // -Horizontal in a horizontal menu
-        Assert.StartsWith("menu=SettingsMenu>Back", screens[14]);
-        Assert.StartsWith("menu=StartMenu", screens[16]);            // Fire1 clicked Back
+        Assert.StartsWith("menu=SettingsMenu>Music", screens[11]);   // -Horizontal in a horizontal menu
+        Assert.StartsWith("menu=SettingsMenu>Back", screens[12]);
+        Assert.StartsWith("menu=StartMenu", screens[13]);            // Fire1 clicked Back
     }
 
     [Fact]
@@ -57,7 +59,7 @@ public class MenuTests : GameTest
     public void Job3_LevelSelectorShowsProgressAndTheEnteredLevelsPictureOnTheTV()
     {
         StartGame();
-        Assert.StartsWith("menu=LevelSelectorMenu Level 1=open Level 2=closed", Screen("press Fire1"));
+        Assert.StartsWith("menu=LevelSelectorMenu>Level 1 Level 1=open Level 2=closed", Screen("press Fire1"));
         Screen("wait 0.1", "click Level 1");
         Assert.Equal("Level1", ((Image)Engine.Get(MenuNamed("LevelSelectorMenu"), "levelSelectTV")).sprite?.name);
 
