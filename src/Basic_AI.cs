@@ -277,7 +277,8 @@ public class Basic_AI : MonoBehaviour
 
     private void SetAnimBool(AI_InteractionElement action)
     {
-        anim.SetBool(action.setBool.boolName, action.setBool.active);
+        if (anim != null)
+            anim.SetBool(action.setBool.boolName, action.setBool.active);
     }
 
     protected void DestinationReached()
@@ -326,7 +327,8 @@ public class Basic_AI : MonoBehaviour
 
     private void DoInteraction(AI_InteractionElement element)
     {
-        anim.ResetTrigger("return");
+        if (anim != null)
+            anim.ResetTrigger("return");
         currentElement = element;
 
         element.action.Activate(true);

@@ -150,9 +150,12 @@ public class EnemyNPC_AI : Basic_AI
 
     private IEnumerator AttackCatRoutine()
     {
-        anim.SetTrigger("return");
-        anim.SetFloat("speed", 1);
-        anim.SetBool("angry", true);
+        if (anim != null)
+        {
+            anim.SetTrigger("return");
+            anim.SetFloat("speed", 1);
+            anim.SetBool("angry", true);
+        }
 
         Transform point = PlayerMovement.instance.PlayerRoom().GetClosestAILinePoint(PlayerMovement.instance.transform);
         SetSpeed(maxSpeed);
@@ -180,7 +183,8 @@ public class EnemyNPC_AI : Basic_AI
 
         PlayerMovement.instance.Execution(this);
         PlaySpecificAnimation("Attack");
-        anim.SetFloat("speed", 0);
+        if (anim != null)
+            anim.SetFloat("speed", 0);
         yield return new WaitForSeconds(catAttackTimer);
 
 
@@ -193,7 +197,8 @@ public class EnemyNPC_AI : Basic_AI
     private IEnumerator AngerRoutine(Destruction element)
     {
         SetSpeed(0f);
-        anim.ResetTrigger("return");
+        if (anim != null)
+            anim.ResetTrigger("return");
         yield return new WaitForSeconds(0.5f);
         do
         {
@@ -216,7 +221,8 @@ public class EnemyNPC_AI : Basic_AI
             
         yield return new WaitForSeconds(angerTimer);
         angerCount ++;
-        anim.SetTrigger("return");
+        if (anim != null)
+            anim.SetTrigger("return");
         if (element.canBeRepair)
         {
             element.FixElement();

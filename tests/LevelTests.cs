@@ -224,6 +224,24 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void Job18_AnEnemyWithoutAnAnimatorStillActsIsAngryAndCatches()
+    {
+        StartLevel();
+        Screen("press CapsLock");
+        EnemyNPC_AI oldMan = Enemy("OldMan");
+        Engine.Set(oldMan, "anim", null); // as Start finds it on a body without an Animator
+        Walk(0.8f);
+        Screen("press Fire1", "wait 1.6");
+        var vase = Find<Destruction>("Vase");
+        Until(() => oldMan.currentElement?.name == "OldManSearch");
+        Until(() => oldMan.AngerCount() == 1 && !vase.broken);
+        Screen("press CapsLock");
+        Until(() => UIController.instance.loseMenu.activeSelf);
+        Assert.Equal(oldMan, Player.instance.catcher);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void Rule_AnEnemySentAcrossSeveralRoomsPassesTheDoorsInOrder()
     {
         StartLevel();
