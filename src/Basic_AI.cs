@@ -235,13 +235,14 @@ public class Basic_AI : MonoBehaviour
 
                     if (current.CanIStartAction())
                     {
+                        AI_InteractionElement[] running = actions;
                         if (current.GetInteractionData(this).DoInteractionAction())
                         {
                             EndInteraction(current.GetInteractionData(this));
                            
                             current.ResetCount();
 
-                            SetNextAction(false);
+                            SetNextAction(actions != running);//A new action array starts at its first action
                         }
                         else
                         {

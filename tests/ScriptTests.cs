@@ -42,6 +42,19 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
+    public void Job19_AFullChangeOfBehaviourStartsAtItsFirstAction()
+    {
+        StartLevel();
+        Screen("press CapsLock");
+        var oldMan = Find<EnemyNPC_AI>("OldMan");
+        var sleep = Find<AI_InteractionElement>("OldManSleep");
+        sleep.ai = oldMan;
+        sleep.newLogic = new[] { Find<AI_InteractionElement>("OldManFeed"), Find<AI_InteractionElement>("OldManEat") };
+        for (int i = 0; i < 3000 && oldMan.currentElement?.name is not ("OldManFeed" or "OldManEat"); i++) Engine.Step();
+        Assert.Equal("OldManFeed", oldMan.currentElement?.name);
+    }
+
+    [Fact]
     public void Job20_MouseRunsOffWhileTheCatHidesAndIsCaught()
     {
         StartLevel();
