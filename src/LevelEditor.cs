@@ -533,6 +533,16 @@ public class LevelEditor : MonoBehaviour
 	public void Initialize()
 	{
 		RoomCalculations();
+		if (actionID < gameplay.miniActions.Length)
+		{
+			MainAction.ActionControl actionControl = gameplay.miniActions[actionID];
+			actionControl.enableSomeRooms.ActivateRooms(GetComponentsInChildren<Room>());
+			if (PlayerMovement.instance != null && PlayerMovement.instance.isActiveAndEnabled)
+			{
+				PlayerMovement.instance.MakePlayerStop(!actionControl.playerMovementEnable);
+				actionControl.teleportPlayerToAnotherRoom.Teleport();
+			}
+		}
 	}
 
 	public void LevelGameplayControl()

@@ -192,7 +192,7 @@ public class ScriptTests : GameTest
         Room kitchen = Find<Room>("Kitchen"), bedroom = Find<Room>("Bedroom"), attic = Find<Room>("Attic");
         var steps = new[]
         {
-            new AC { breakObjectsAwait = new AC.BreakObjectsAwait { breakRequired = new[] { vase } } },
+            new AC { breakObjectsAwait = new AC.BreakObjectsAwait { breakRequired = new[] { vase } }, enableSomeRooms = new AC.EnableSomeRooms { roomsToEnable = new[] { attic } } },
             new AC { repareBrokenObjectsAwait = new AC.RepareBrokenObjectsAwait { repareRequired = new[] { vase } } },
             new AC { playerFullStealthAwait = new AC.PlayerFullStealthAwait { stealthAwait = true } },
             new AC { playerEnterSpecificRoom = new AC.EnterSpecificRoom { requiredRoom = kitchen } },
@@ -211,6 +211,8 @@ public class ScriptTests : GameTest
         };
         Engine.Set(LevelEditor.instance, "gameplay", new LevelEditor.MainAction { miniActions = steps });
         Engine.Set(LevelEditor.instance, "actionID", 0);
+        LevelEditor.instance.Initialize(); // the level starts: the first step opens its rooms too
+        Assert.NotNull(GameObject.Find("AtticToBedroom"));
         var makes = new Action[]
         {
             () => { Engine.Set(vase, "wasBrokenOnce", true); vase.broken = true; },
