@@ -95,8 +95,10 @@ public class Room : MonoBehaviour
 		}
 	}
 
-	public bool CalculateDoorDirections(Room startRoom, Room requiredRoom, Door previousDoor, ref List<Door> fullList)
+	public bool CalculateDoorDirections(Room startRoom, Room requiredRoom, Door previousDoor, ref List<Door> fullList, List<Room> visited = null)
 	{
+		visited = visited ?? new List<Room>();
+		visited.Add(this);
 		for (int i = 0; i < doors.Count; i++)
 		{
 			if (doors[i].brotherDoor.myRoom == requiredRoom)
@@ -104,10 +106,10 @@ public class Room : MonoBehaviour
 				fullList.Add(doors[i]);
 				return true;
 			}
-			if (doors[i].brotherDoor.myRoom != startRoom)
+			if (doors[i].brotherDoor.myRoom != startRoom && !visited.Contains(doors[i].brotherDoor.myRoom))
 			{
 				previousDoor = doors[i];
-				if (doors[i].brotherDoor.myRoom.CalculateDoorDirections(this, requiredRoom, previousDoor, ref fullList))
+				if (doors[i].brotherDoor.myRoom.CalculateDoorDirections(this, requiredRoom, previousDoor, ref fullList, visited))
 				{
 					fullList.Add(previousDoor);
 					return true;

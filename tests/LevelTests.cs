@@ -247,6 +247,13 @@ public class LevelTests : GameTest
         StartLevel();
         Screen("press CapsLock");
         Assert.Equal(new[] { "Attic", "Bedroom", "Kitchen", "Hall", "Kitchen", "Bedroom", "Attic" }, Watch("Dog", 650, "$1"));
+
+        // A ring: the Hall's door now leads into the Bedroom, so Kitchen, Hall, Bedroom and back; the Attic lies off it.
+        Find<Door>("HallToKitchen").brotherDoor = Find<Door>("BedroomToKitchen");
+        Room kitchen = Find<Room>("Kitchen");
+        var path = new List<Door>();
+        Assert.True(kitchen.CalculateDoorDirections(kitchen, Find<Room>("Attic"), kitchen.doors[0], ref path));
+        Assert.Equal(new[] { "BedroomToAttic", "HallToKitchen", "KitchenToHall" }, path.Select(d => d.name));
     }
 
     [Fact]
