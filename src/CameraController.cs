@@ -149,7 +149,7 @@ public class CameraController : MonoBehaviour
         freeTargetVector.y = PlayerMovement.ControlOfMinMaxYMovement(freeTargetVector.y, Y_MinMax);
         freeTargetVector.x = PlayerMovement.ControlOfMinMaxYMovement(freeTargetVector.x, X_MinMax);
 
-        Vector3 freePosition = freeTargetVector + (Vector3)directionMovement * freeCamera.speed * Time.fixedDeltaTime;
+        Vector3 freePosition = freeTargetVector + (Vector3)directionMovement * freeCamera.speed * Time.deltaTime;
 
         freeCamera.freeCameraTarget.transform.position = freePosition;
     }

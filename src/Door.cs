@@ -62,7 +62,7 @@ public class Door : InteractionElement
     }
     public override void OnTriggerStay(Collider other)
     {
-        if (brotherDoor.isActiveAndEnabled)
+        if (brotherDoor != null && brotherDoor.isActiveAndEnabled)
         {
             base.OnTriggerStay(other);
         }

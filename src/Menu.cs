@@ -100,7 +100,8 @@ public class Menu : MonoBehaviour
     {
         if (up)
         {
-            if (currentButton - 1 > 0 && buttons[currentButton - 1].GetComponent<LevelSelector>() != null && buttons[currentButton - 1].GetComponent<LevelSelector>().closedLevel)
+            int previous = currentButton > 0 ? currentButton - 1 : buttons.Length - 1;
+            if (previous >= 0 && buttons[previous].GetComponent<LevelSelector>() != null && buttons[previous].GetComponent<LevelSelector>().closedLevel)
             {
                 return;
             }

@@ -33,7 +33,7 @@ public class VolumeSliderControl : ButtonControl
             float axis = Input.GetAxisRaw("Vertical");
             if (axis != 0)
             {
-                timer -= Time.fixedDeltaTime;
+                timer -= Time.deltaTime;
                 if (timer <= 0)
                 {
                     if (axis > 0)

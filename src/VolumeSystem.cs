@@ -23,7 +23,7 @@ public class VolumeSystem : MonoBehaviour
             volumeValueMusic = SaveSystem.instance.Music();
             if (CoreController.instance != null && CoreController.instance.menuMusic != null)
             {
-                CoreController.instance.menuMusic.volume = volumeValueMusic;
+                CoreController.instance.menuMusic.volume = volumeValueMusic / 100f;
             }
         }
         CreateAndSetAudio();
