@@ -40,6 +40,13 @@ public abstract class GameTest : IDisposable
         return output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries);
     }
 
+    /// <summary>Steps frames until the condition holds (at most a minute of game time).</summary>
+    protected static void Until(Func<bool> condition)
+    {
+        for (int i = 0; i < 3000 && !condition(); i++) Engine.Step();
+        Assert.True(condition());
+    }
+
     /// <summary>The screen after the lines.</summary>
     protected string Screen(params string[] lines) => Play(lines).Last();
 

@@ -15,13 +15,6 @@ public class LevelTests : GameTest
     /// <summary>Holds Horizontal (dir 1 right, -1 left) for the seconds, then lets the cat stop.</summary>
     string Walk(float seconds, int dir = 1) => Screen($"hold Horizontal {dir}", $"wait {seconds}", "release Horizontal", "wait 0.4");
 
-    /// <summary>Steps frames until the condition holds (at most a minute of game time).</summary>
-    static void Until(Func<bool> condition)
-    {
-        for (int i = 0; i < 3000 && !condition(); i++) Engine.Step();
-        Assert.True(condition());
-    }
-
     /// <summary>From the start, through the door into the Kitchen (the cat stands at 10.5).</summary>
     string ToKitchen()
     {

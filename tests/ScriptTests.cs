@@ -50,7 +50,7 @@ public class ScriptTests : GameTest
         var sleep = Find<AI_InteractionElement>("OldManSleep");
         sleep.ai = oldMan;
         sleep.newLogic = new[] { Find<AI_InteractionElement>("OldManFeed"), Find<AI_InteractionElement>("OldManEat") };
-        for (int i = 0; i < 3000 && oldMan.currentElement?.name is not ("OldManFeed" or "OldManEat"); i++) Engine.Step();
+        Until(() => oldMan.currentElement?.name is "OldManFeed" or "OldManEat");
         Assert.Equal("OldManFeed", oldMan.currentElement?.name);
     }
 
