@@ -63,7 +63,7 @@ public class InventoryAction : InteractionElement
 
 	public override void OpenUI()
 	{
-		UIController.instance.componentRequired.SetWindowPosition(new Vector3(base.transform.position.x, base.transform.position.y + 2f, base.transform.position.z));
+		UIController.instance.componentRequired.SetWindowPosition(new Vector3(transform.position.x, transform.position.y + 2f, transform.position.z));
 		UIController.instance.componentRequired.SetRequiredAvatar(UIController.instance.GetInventorySprite(requiredName));
 		UIController.instance.componentRequired.OpenWindow();
 	}
@@ -77,9 +77,9 @@ public class InventoryAction : InteractionElement
 	{
 		if (defaultObj != null)
 		{
-			defaultObj.gameObject.SetActive(value: false);
+			defaultObj.gameObject.SetActive(false);
 		}
-		completedObj.gameObject.SetActive(value: true);
+		completedObj.gameObject.SetActive(true);
 		InventorySystem.instance.InventoryEmptyness();
 		if (!changeLogicOnNewByList)
 		{
@@ -99,27 +99,27 @@ public class InventoryAction : InteractionElement
 
 	public void HideElement()
 	{
-		completedObj.gameObject.SetActive(value: false);
+		completedObj.gameObject.SetActive(false);
 	}
 
 	private IEnumerator CompleteRoutine()
 	{
 		if (specificAnimationPlay != "")
 		{
-			PlayerMovement.instance.MakePlayerStop(stop: true);
+			PlayerMovement.instance.MakePlayerStop(true);
 			PlayerMovement.instance.InteractionAnimations(specificAnimationPlay);
 		}
 		if (lookRotationRequired)
 		{
-			PlayerMovement.instance.MakePlayerRotate(stop: false);
+			PlayerMovement.instance.MakePlayerRotate(false);
 			Vector3 a = PlayerMovement.instance.body.transform.position;
 			a.z = completedObj.transform.position.z;
 			Vector3 eulerAngles = Quaternion.LookRotation(a - completedObj.position).eulerAngles;
 			PlayerMovement.instance.body.transform.localEulerAngles = new Vector3(0f, eulerAngles.y + y_angle, 0f);
 		}
 		yield return new WaitForSeconds(delay);
-		PlayerMovement.instance.MakePlayerRotate(stop: true);
-		PlayerMovement.instance.MakePlayerStop(stop: false);
+		PlayerMovement.instance.MakePlayerRotate(true);
+		PlayerMovement.instance.MakePlayerStop(false);
 		Complete();
 	}
 }

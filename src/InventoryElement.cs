@@ -48,9 +48,9 @@ public class InventoryElement : InteractionElement
             InventorySystem.instance.AddElementToInventory(this);
         }
         // Only the first child is hidden; this object itself stays active.
-        if (base.gameObject.transform.childCount > 0)
+        if (transform.childCount > 0)
         {
-            base.gameObject.transform.GetChild(0).gameObject.SetActive(value: false);
+            transform.GetChild(0).gameObject.SetActive(false);
         }
         if (GetComponent<BoxCollider>() != null)
         {

@@ -214,7 +214,7 @@ public class LevelEditor : MonoBehaviour
 					{
 						ai.EndInteractionImmidiadly();
 						ai.SetNewActionArray(newActions, actionsLoop);
-						ai.SetNextAction(resetInteraciton: true);
+						ai.SetNextAction(true);
 						if (animationSpeed > 0f)
 						{
 							ai.maxSpeed = animationSpeed;
@@ -574,7 +574,7 @@ public class LevelEditor : MonoBehaviour
 		else
 		{
 			LevelComplete();
-			base.enabled = false;
+			enabled = false;
 		}
 	}
 

@@ -75,7 +75,7 @@ public class Room : MonoBehaviour
 	{
 		for (int i = 0; i < doors.Count; i++)
 		{
-			doors[i].gameObject.SetActive(value: false);
+			doors[i].gameObject.SetActive(false);
 		}
 		if (shadow != null)
 		{
@@ -87,7 +87,7 @@ public class Room : MonoBehaviour
 	{
 		for (int i = 0; i < doors.Count; i++)
 		{
-			doors[i].gameObject.SetActive(value: true);
+			doors[i].gameObject.SetActive(true);
 		}
 		if (shadow != null)
 		{

@@ -12,8 +12,8 @@ public class StealthInteraction : InteractionElement
 
 	private void Start()
 	{
-		emptyElement.SetActive(value: true);
-		fullAnimElement.SetActive(value: false);
+		emptyElement.SetActive(true);
+		fullAnimElement.SetActive(false);
 	}
 
 	private void Update()
@@ -31,11 +31,11 @@ public class StealthInteraction : InteractionElement
 			if (UIController.instance != null)
 			{
 				UIController.instance.pressAction.CloseWindow();
-				UIController.instance.progressAction.SetWindowPosition(new Vector3(base.transform.position.x, base.transform.position.y + 3f, base.transform.position.z));
+				UIController.instance.progressAction.SetWindowPosition(new Vector3(transform.position.x, transform.position.y + 3f, transform.position.z));
 			}
-			PlayerMovement.instance.UseStealthAbility(hide: true);
-			emptyElement.SetActive(value: false);
-			fullAnimElement.SetActive(value: true);
+			PlayerMovement.instance.UseStealthAbility(true);
+			emptyElement.SetActive(false);
+			fullAnimElement.SetActive(true);
 			inAction = true;
 		}
 	}
@@ -58,8 +58,8 @@ public class StealthInteraction : InteractionElement
 			UIController.instance.progressAction.CloseWindow();
 			UIController.instance.componentRequired.CloseWindow();
 		}
-		PlayerMovement.instance.UseStealthAbility(hide: false);
-		emptyElement.SetActive(value: true);
-		fullAnimElement.SetActive(value: false);
+		PlayerMovement.instance.UseStealthAbility(false);
+		emptyElement.SetActive(true);
+		fullAnimElement.SetActive(false);
 	}
 }

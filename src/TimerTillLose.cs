@@ -49,7 +49,7 @@ public class TimerTillLose : MonoBehaviour
 			}
 			if (UIController.instance != null)
 			{
-				UIController.instance.LoseMenu(open: true);
+				UIController.instance.LoseMenu(true);
 			}
 			done = true;
 		}
