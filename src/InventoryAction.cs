@@ -112,9 +112,9 @@ public class InventoryAction : InteractionElement
 		if (lookRotationRequired)
 		{
 			PlayerMovement.instance.MakePlayerRotate(false);
-			Vector3 a = PlayerMovement.instance.body.transform.position;
-			a.z = completedObj.transform.position.z;
-			Vector3 eulerAngles = Quaternion.LookRotation(a - completedObj.position).eulerAngles;
+			Vector3 bodyPosition = PlayerMovement.instance.body.transform.position;
+			bodyPosition.z = completedObj.transform.position.z;
+			Vector3 eulerAngles = Quaternion.LookRotation(bodyPosition - completedObj.position).eulerAngles;
 			PlayerMovement.instance.body.transform.localEulerAngles = new Vector3(0f, eulerAngles.y + y_angle, 0f);
 		}
 		yield return new WaitForSeconds(delay);

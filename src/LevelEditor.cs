@@ -556,8 +556,7 @@ public class LevelEditor : MonoBehaviour
 				if (actionID < gameplay.miniActions.Length)
 				{
 					actionControl = gameplay.miniActions[actionID];
-					Room[] componentsInChildren = GetComponentsInChildren<Room>();
-					actionControl.enableSomeRooms.ActivateRooms(componentsInChildren);
+					actionControl.enableSomeRooms.ActivateRooms(GetComponentsInChildren<Room>());
 					if (PlayerMovement.instance != null && PlayerMovement.instance.isActiveAndEnabled)
 					{
 						PlayerMovement.instance.MakePlayerStop(!actionControl.playerMovementEnable);
@@ -585,23 +584,23 @@ public class LevelEditor : MonoBehaviour
 
 	private bool SetAndCalculateAllActionData(MainAction.ActionControl control)
 	{
-		bool flag = control.cameraFollowCommand.SetCameraTarget();
-		bool flag2 = control.aiAction.SetAIAction();
-		bool flag3 = control.breakObjectsAwait.CheckDestruction();
-		bool flag4 = control.repareBrokenObjectsAwait.CheckRepairs();
-		bool flag5 = control.playerFullStealthAwait.CheckStealth();
-		bool flag6 = control.waitSomeTime.WaitTime();
-		bool flag7 = control.playerEnterSpecificRoom.CheckRoom();
-		bool flag8 = control.playerEnterRoomInArray.CheckRoom();
-		bool flag9 = control.waitElementInInventory.CheckName();
-		bool flag10 = control.waitActionToComplete.ActionIsComplete();
-		bool flag11 = control.aiAngerCount.Count();
-		bool flag12 = control.aiSpecificActionCheck.CheckAction();
-		bool flag13 = control.waitForActionsDone.CheckOnComplete();
+		bool cameraDone = control.cameraFollowCommand.SetCameraTarget();
+		bool aiActionDone = control.aiAction.SetAIAction();
+		bool objectsBroken = control.breakObjectsAwait.CheckDestruction();
+		bool objectsRepaired = control.repareBrokenObjectsAwait.CheckRepairs();
+		bool stealthReached = control.playerFullStealthAwait.CheckStealth();
+		bool timeWaited = control.waitSomeTime.WaitTime();
+		bool roomEntered = control.playerEnterSpecificRoom.CheckRoom();
+		bool roomInPoolEntered = control.playerEnterRoomInArray.CheckRoom();
+		bool elementInInventory = control.waitElementInInventory.CheckName();
+		bool actionComplete = control.waitActionToComplete.ActionIsComplete();
+		bool angerCountReached = control.aiAngerCount.Count();
+		bool aiActionStarted = control.aiSpecificActionCheck.CheckAction();
+		bool aiActionsDone = control.waitForActionsDone.CheckOnComplete();
 		control.activeObjects.Action();
 		control.deactiveObjects.Action();
 		control.changeObjectPositions.SetPos();
-		if (flag && flag2 && flag3 && flag5 && flag6 && flag7 && flag9 && flag10 && flag11 && flag12 && flag13 && flag4 && flag8)
+		if (cameraDone && aiActionDone && objectsBroken && stealthReached && timeWaited && roomEntered && elementInInventory && actionComplete && angerCountReached && aiActionStarted && aiActionsDone && objectsRepaired && roomInPoolEntered)
 		{
 			return true;
 		}
@@ -610,8 +609,7 @@ public class LevelEditor : MonoBehaviour
 
 	private void RoomCalculations()
 	{
-		Room[] componentsInChildren = GetComponentsInChildren<Room>();
-		LevelData levelData = this.levelData;
+		Room[] rooms = GetComponentsInChildren<Room>();
 		if (TimerTillLose.instance != null)
 		{
 			TimerTillLose.instance.ActivateAndSetTimer(levelData.timerTillLose);
@@ -619,12 +617,12 @@ public class LevelEditor : MonoBehaviour
 		for (int i = 0; i < levelData.level.Length; i++)
 		{
 			Room room = levelData.level[i].room;
-			for (int j = 0; j < componentsInChildren.Length; j++)
+			for (int j = 0; j < rooms.Length; j++)
 			{
-				if (componentsInChildren[j].name == room.name && !levelData.level[i].activeOnLevel)
+				if (rooms[j].name == room.name && !levelData.level[i].activeOnLevel)
 				{
-					componentsInChildren[j].InitializeRoom();
-					componentsInChildren[j].MakeRoomUnactive();
+					rooms[j].InitializeRoom();
+					rooms[j].MakeRoomUnactive();
 				}
 			}
 		}

@@ -9,9 +9,8 @@ public class PayLookWhereTap : MonoBehaviour
 	{
 		if (Vector2.Distance(transform.position, center.position) > 2f)
 		{
-			float f = Mathf.Atan2(center.position.y - transform.position.y, center.position.x - transform.position.x);
-			float z = 57.29578f * f;
-			transform.rotation = Quaternion.Euler(0f, 0f, z + 90f);
+			float angle = Mathf.Atan2(center.position.y - transform.position.y, center.position.x - transform.position.x) * Mathf.Rad2Deg;
+			transform.rotation = Quaternion.Euler(0f, 0f, angle + 90f);
 		}
 	}
 }

@@ -48,14 +48,13 @@ public class Room : MonoBehaviour
 				roomLine = AiLineContainer.GetComponentsInChildren<Transform>();
 				roomLine[0] = roomLine[roomLine.Length - 1];
 			}
-			Transform[] componentsInChildren = GetComponentsInChildren<Transform>();
-			foreach (Transform transform in componentsInChildren)
+			foreach (Transform child in GetComponentsInChildren<Transform>())
 			{
-				if (transform.GetComponent<Door>() != null)
+				if (child.GetComponent<Door>() != null)
 				{
-					Door component = transform.GetComponent<Door>();
-					doors.Add(component);
-					component.myRoom = this;
+					Door door = child.GetComponent<Door>();
+					doors.Add(door);
+					door.myRoom = this;
 				}
 			}
 			if (col != null)
@@ -121,14 +120,14 @@ public class Room : MonoBehaviour
 
 	public Transform GetClosestAILinePoint(Transform pos)
 	{
-		float num = 1000f;
+		float closestDistance = 1000f;
 		Transform result = null;
 		for (int i = 0; i < roomLine.Length; i++)
 		{
-			if (Vector2.Distance(roomLine[i].position, pos.position) < num)
+			if (Vector2.Distance(roomLine[i].position, pos.position) < closestDistance)
 			{
 				result = roomLine[i];
-				num = Vector2.Distance(roomLine[i].position, pos.position);
+				closestDistance = Vector2.Distance(roomLine[i].position, pos.position);
 			}
 		}
 		return result;

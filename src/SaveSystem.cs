@@ -47,16 +47,13 @@ public class SaveSystem : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("GameData"))
         {
-            string s = "";
-            s = PlayerPrefs.GetString("GameData");
-            saveData = JsonUtility.FromJson<SaveData>(s);
+            saveData = JsonUtility.FromJson<SaveData>(PlayerPrefs.GetString("GameData"));
         }
         else SavePlayerData();
     }
     public void SavePlayerData()
     {
-        string s = JsonUtility.ToJson(saveData);
-        PlayerPrefs.SetString("GameData", s);
+        PlayerPrefs.SetString("GameData", JsonUtility.ToJson(saveData));
         Debug.Log(saveData.ToString());
     }
 }

@@ -64,24 +64,24 @@ public class VolumeSliderControl : ButtonControl
     {
         if (VolumeSystem.instance != null)
         {
-            float f = 0;
+            float volume = 0;
             if (sliderType == SliderType.All)
-                f = VolumeSystem.instance.GetVolumeAllValue();
+                volume = VolumeSystem.instance.GetVolumeAllValue();
             else
-                f = VolumeSystem.instance.GetVolumeMusicValue();
+                volume = VolumeSystem.instance.GetVolumeMusicValue();
 
-            f += value;
-            if (f > 100) f = 100;
-            else if (f < 0) f = 0;
+            volume += value;
+            if (volume > 100) volume = 100;
+            else if (volume < 0) volume = 0;
 
             if (sliderType == SliderType.All)
             {
-                VolumeSystem.instance.SetVolumeAll(f);
+                VolumeSystem.instance.SetVolumeAll(volume);
                 volumeSlider.value = VolumeSystem.instance.GetVolumeAllValue() / 100;
             }
             else
             {
-                VolumeSystem.instance.SetVolumeMusic(f);
+                VolumeSystem.instance.SetVolumeMusic(volume);
                 volumeSlider.value = VolumeSystem.instance.GetVolumeMusicValue() / 100;
             }
                 

@@ -60,10 +60,10 @@ public class VolumeSystem : MonoBehaviour
     }
     public void CreateAndSetAudio()
     {
-        AudioSource[] r = GameObject.FindObjectsOfType<AudioSource>();
-        for (int i = 0; i < r.Length; i++)
+        AudioSource[] sources = GameObject.FindObjectsOfType<AudioSource>();
+        for (int i = 0; i < sources.Length; i++)
         {
-            audioList.Add(r[i]);
+            audioList.Add(sources[i]);
         }
         for (int i = 0; i < audioList.Count; i++)
         {
