@@ -146,7 +146,7 @@ public class InventorySystem : MonoBehaviour {
             UIController.instance.firstHidden.SetActive(false);
         }
 
-        UI_InventoryElement newElement = Instantiate(ui_inventory_Prefab,parent) as UI_InventoryElement;
+        UI_InventoryElement newElement = Instantiate(ui_inventory_Prefab,parent);
         inventory_ui.Add(newElement);
 
         newElement.SetInventoryData(element);

@@ -154,7 +154,7 @@ public class PlayerMovement : MonoBehaviour {
         pos.x = ControlOfMinMaxYMovement(pos.x, minMaxX); //pos for smooth move
 
         Vector3 movePos = pos + (Vector3)move * speed * Time.fixedDeltaTime;
-        Vector3 nextVect = (Vector3)move;
+        Vector3 nextVect = move;
 
         RaycastHit hit;
         Debug.DrawRay(rig.position, nextVect * 3f, Color.black);
@@ -169,7 +169,7 @@ public class PlayerMovement : MonoBehaviour {
         rig.MovePosition(movePos);
         if (rotate)
         {
-            Rotate((Vector3)move);
+            Rotate(move);
         }
     }
 

@@ -28,7 +28,7 @@ public class VolumeSliderControl : ButtonControl
 
     void Update()
     {
-        if (menu!=null && menu.ActiveButton() == (ButtonControl)this)
+        if (menu!=null && menu.ActiveButton() == this)
         {
             float axis = Input.GetAxisRaw("Vertical");
             if (axis != 0)
