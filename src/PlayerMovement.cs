@@ -89,9 +89,9 @@ public class PlayerMovement : MonoBehaviour {
         active = !stop;
     }
 
-    public void MakePlayerRotate(bool stop)
+    public void MakePlayerRotate(bool rotate)
     {
-        rotate = stop;
+        this.rotate = rotate;
     }
 
     /// <summary>
